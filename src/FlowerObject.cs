@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FlowerObject : MonoBehaviour
+{
+    public void OnCollideWithPlayer()
+    {
+        gameObject.SetActive(false);
+    }
+}

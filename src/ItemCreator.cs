@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ItemCreator : MonoBehaviour
+{
+    public Vector3 itemScale;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MeteorObject : MonoBehaviour
+{
+    public void Deactivate()
+    {
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MissileLauncher : MonoBehaviour
+{
+    public void Init()
+    {
+        gameObject.SetActive(false);
+    }
+}

@@ -219,6 +219,7 @@ public class GameTests : IDisposable
         var scene = Started(31);
         Assert.Equal("31_0", scene.player.GetComponent<SpriteRenderer>().sprite.name);
         Assert.True(scene.stoneLauncher.gameObject.activeInHierarchy);
+        Assert.False(scene.player.missileLauncher.gameObject.activeSelf);
         var stone = Host.Objects.Last(go => go.name == "Stone(Clone)");
         var height = stone.transform.position.y;
         Play(scene, "wait 0.5");

@@ -124,13 +124,12 @@ namespace UnityEngine
         {
             if (a.enabled && b.enabled && a.gameObject.activeInHierarchy && b.gameObject.activeInHierarchy)
             {
-                foreach (var behaviour in a.gameObject.components.OfType<MonoBehaviour>().ToArray())
+                foreach (var (collider, other) in new[] { (a, b), (b, a) })
                 {
-                    behaviour.Send("OnTriggerEnter", b);
-                }
-                foreach (var behaviour in b.gameObject.components.OfType<MonoBehaviour>().ToArray())
-                {
-                    behaviour.Send("OnTriggerEnter", a);
+                    foreach (var behaviour in collider.gameObject.components.OfType<MonoBehaviour>().ToArray())
+                    {
+                        behaviour.Send("OnTriggerEnter", other);
+                    }
                 }
             }
         }

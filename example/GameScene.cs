@@ -44,7 +44,6 @@ public class GameScene
     {
         Host.Reset();
         Host.layerNames[8] = "Meteor";
-        Util.userTimeScale = 1f;
 
         var scene = new GameScene();
         var frames = new List<Sprite> { Resources.Load<Sprite>("Sprite/Character/1_0"), Resources.Load<Sprite>("Sprite/Character/1_1") };

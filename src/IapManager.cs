@@ -23,7 +23,7 @@ public class IapManager : MonoBehaviour, IStoreListener
     public UnityEvent OnPurchaseFail;
 
     public  System.Action onCharacterPurchaseSucceed;
-    bool created;
+    static bool created;
     bool isCoinCar = false;
 
     private static IStoreController m_StoreController;          // The Unity Purchasing system.
@@ -43,6 +43,7 @@ public class IapManager : MonoBehaviour, IStoreListener
         else
         {
             Destroy(gameObject);
+            return;
         }
         Instance = GetComponent<IapManager>();
     }

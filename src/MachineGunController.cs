@@ -22,6 +22,7 @@ public class MachineGunController : MonoBehaviour
 
     private Vector3 oldEarthPosition;
     private Vector3 oldEarthEulerAngles;
+    private Vector3 oldEndValueV3;
     
     private bool isRightButtonDown;
     private bool isLeftButtonDown;
@@ -36,6 +37,7 @@ public class MachineGunController : MonoBehaviour
         earthObject = FindObjectOfType<EarthObject>();
         earthTrasnform = earthObject.GetComponent<Transform>();
         gunTransform = GetComponent<Transform>();
+        oldEndValueV3 = GetComponent<DG.Tweening.DOTweenAnimation>().endValueV3;
 
         for (int i = 0; i < 100; ++i)
         {
@@ -57,7 +59,7 @@ public class MachineGunController : MonoBehaviour
 
         gunTransform.localScale = playerController.GetComponent<Transform>().localScale;
 
-        GetComponent<DG.Tweening.DOTweenAnimation>().endValueV3 += new Vector3(0,playerController.GetComponent<Transform>().position.y,0);
+        GetComponent<DG.Tweening.DOTweenAnimation>().endValueV3 = oldEndValueV3 + new Vector3(0,playerController.GetComponent<Transform>().position.y,0);
 
         GetComponent<DG.Tweening.DOTweenAnimation>().DORestart();
         

@@ -78,6 +78,7 @@ public class PlayerAnimaionController : MonoBehaviour
             StopCoroutine(nameof(ShieldUpdate));
             StopCoroutine(nameof(ShieldBlinkUpdate));
             StopCoroutine(nameof(ShieldOnWithDelay));
+            StopCoroutine(nameof(AniUpdate));
             StartCoroutine(nameof(AniUpdate));
         }
     }

@@ -29,11 +29,14 @@ public class PlayerTrigger : MonoBehaviour
 
     void Start()
     {   
-        playerTrigger = gameObject.AddComponent<SphereCollider>();
-        playerTrigger.isTrigger = true;        
-        playerTrigger.radius = GetComponentInParent<BoxCollider>().size.magnitude * 0.001f;
+        if (!init)
+        {
+            playerTrigger = gameObject.AddComponent<SphereCollider>();
+            playerTrigger.isTrigger = true;        
+            playerTrigger.radius = GetComponentInParent<BoxCollider>().size.magnitude * 0.001f;
 
-        oldRadius = playerTrigger.radius;
+            oldRadius = playerTrigger.radius;
+        }
 
         //Big
         if(playerController.characterInfo.Type == "BIG")

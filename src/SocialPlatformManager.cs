@@ -21,7 +21,7 @@ public class SocialPlatformManager : MonoBehaviour
     public string androidLeaderBoardId;
     public string iosLeaderBoardId;
 
-    bool created;
+    static bool created;
 
     private void Awake()
     {
@@ -35,6 +35,7 @@ public class SocialPlatformManager : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
         Instance = GetComponent<SocialPlatformManager>();
     }

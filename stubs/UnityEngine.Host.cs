@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -24,12 +25,25 @@ namespace UnityEngine
 
         internal static int Frames(float seconds) => (int)Math.Ceiling(seconds / FrameTime - 1e-3);
 
-        // Quits the running scene (OnApplicationQuit) and starts an empty one.
+        // The scripts' static fields as the first launch found them.
+        private static readonly Dictionary<FieldInfo, object> launchValues = new Dictionary<FieldInfo, object>();
+
+        // Quits the running scene (OnApplicationQuit) and starts an empty one, as a new launch: the scripts' statics
+        // start over, as Unity's domain reload makes them.
         public static void Reset()
         {
             foreach (var behaviour in Behaviours())
             {
                 behaviour.Send("OnApplicationQuit");
+            }
+            foreach (var field in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name == "Assembly-CSharp").SelectMany(a => a.GetTypes())
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly))
+            {
+                if (!launchValues.TryAdd(field, field.GetValue(null)))
+                {
+                    field.SetValue(null, launchValues[field]);
+                }
             }
             scene.Clear();
             destroys.Clear();

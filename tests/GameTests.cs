@@ -255,6 +255,8 @@ public class GameTests : IDisposable
         Assert.False(scene.gameMgr.isSafeMode);
         Assert.Equal(5f, scene.mainCamera.orthographicSize, 0.1f);
         Assert.Equal(0f, scene.earth.transform.localEulerAngles.z);
+        Play(scene, "gun", "wait 1");
+        Assert.Equal(2.5f, scene.gun.transform.position.y, 0.1f);
     }
 
     [Fact]
@@ -284,6 +286,10 @@ public class GameTests : IDisposable
         Play(scene, "buy 0");
         Assert.Contains("[shop] purchase failed", output.ToString());
         Assert.Equal(0, scene.dataMgr.Money);
+        var again = new GameObject("IapManager").AddComponent<IapManager>();
+        Host.Step();
+        Assert.Same(scene.iapMgr, IapManager.Instance);
+        Assert.DoesNotContain(again.gameObject, Host.Objects);
     }
 
     private static void Paid(GameScene scene, string productId)
@@ -343,6 +349,10 @@ public class GameTests : IDisposable
         Assert.Equal(120, PlayGamesPlatform.Instance.scores["leaderboard_best_score"]);
         Assert.Equal(new[] { "achievement_score_10", "achievement_score_50" }, PlayGamesPlatform.Instance.achievements.Keys.OrderBy(k => k));
         Assert.Contains("best 120", output.ToString());
+        var again = new GameObject("SocialPlatformManager").AddComponent<SocialPlatformManager>();
+        Host.Step();
+        Assert.Same(scene.socialMgr, SocialPlatformManager.Instance);
+        Assert.DoesNotContain(again.gameObject, Host.Objects);
     }
 
     [Theory]

@@ -45,7 +45,7 @@ public class GameTests : IDisposable
 
     private static int Count(string name) => Host.Objects.Count(go => go.name == name && go.activeInHierarchy);
 
-    // Job 1
+    // Running
     [Theory]
     [InlineData(1, 60f)]
     [InlineData(2, 48f)]
@@ -85,7 +85,7 @@ public class GameTests : IDisposable
         Assert.Equal(30.5f, scene.background.eulerAngles.z, 0.5f);
     }
 
-    // Job 2
+    // Running animation
     [Fact]
     public void RunningSwapsTheSpriteFrames()
     {
@@ -113,7 +113,7 @@ public class GameTests : IDisposable
         Assert.Contains(Resources.Load<Sprite>("Sprite/Character/20_0"), seen);
     }
 
-    // Job 3
+    // A meteor hits the player
     [Fact]
     public void AMeteorEndsTheGameAndBlursTheCameraASecondLater()
     {
@@ -139,7 +139,7 @@ public class GameTests : IDisposable
         Assert.False(scene.blur.enabled);
     }
 
-    // Job 4
+    // Shield and safe mode
     [Theory]
     [InlineData(20, false, false)]
     [InlineData(1, true, false)]
@@ -155,7 +155,7 @@ public class GameTests : IDisposable
         Assert.Equal(characterId != 20, meteor.activeSelf);
     }
 
-    // Job 5
+    // One more
     [Fact]
     public void OneMorePutsThePlayerBackOnTheEarthAndRunning()
     {
@@ -169,7 +169,7 @@ public class GameTests : IDisposable
         Assert.Equal(60f, scene.background.eulerAngles.z, 1f);
     }
 
-    // Job 6
+    // Pause and resume
     [Fact]
     public void PauseBlursAndIgnoresTouchesUntilResumed()
     {
@@ -185,7 +185,7 @@ public class GameTests : IDisposable
         Assert.True(scene.background.eulerAngles.z > turn + 50f);
     }
 
-    // Job 7
+    // End game
     [Fact]
     public void EndGameTurnsTheCameraSlowlyWithoutBlur()
     {
@@ -195,7 +195,7 @@ public class GameTests : IDisposable
         Assert.Equal(2f, scene.mainCamera.transform.localEulerAngles.z, 0.1f);
     }
 
-    // Job 8
+    // Flower
     [Fact]
     public void AFlowerShowsThePlusScoreAndIsPicked()
     {
@@ -205,7 +205,7 @@ public class GameTests : IDisposable
         Assert.False(Host.Objects.Last(go => go.name == "Flower(Clone)").activeSelf);
     }
 
-    // Job 9
+    // Character abilities
     [Fact]
     public void DoubleCoinGetsTwoCoins()
     {
@@ -234,7 +234,7 @@ public class GameTests : IDisposable
         Assert.Equal(1f, Started(1).playerTrigger.transform.localScale.x);
     }
 
-    // Job 10
+    // Machine gun
     [Fact]
     public void TheMachineGunZoomsOutTurnsTheEarthShootsAndRestores()
     {
@@ -278,7 +278,7 @@ public class GameTests : IDisposable
         Assert.Equal("", scene.messageText.text);
     }
 
-    // Job 11
+    // Buying
     [Fact]
     public void TheUnpaidStoreAnswersWithPurchaseFail()
     {
@@ -327,7 +327,7 @@ public class GameTests : IDisposable
         Assert.Empty(scene.dataMgr.characterList);
     }
 
-    // Job 12
+    // Restoring purchases
     [Theory]
     [InlineData(RuntimePlatform.Android, "Not supported on this platform")]
     [InlineData(RuntimePlatform.IPhonePlayer, "RestorePurchases continuing: True")]
@@ -339,7 +339,7 @@ public class GameTests : IDisposable
         Assert.Contains("[shop] restore complete", output.ToString());
     }
 
-    // Job 13
+    // Play Games
     [Fact]
     public void PlayGamesSignsInAndKeepsScoresAndReachedAchievements()
     {
@@ -368,7 +368,7 @@ public class GameTests : IDisposable
         Assert.Equal("**** Handle Authenticated SuccessTrue", output.ToString().Substring(before).Trim());
     }
 
-    // Job 14
+    // Util lookups
     [Fact]
     public void UtilLooksUpDialogsCharactersAndLadders()
     {
@@ -382,7 +382,7 @@ public class GameTests : IDisposable
         Assert.Empty(Util.GetLadderRoute(1, 5));
     }
 
-    // Job 15
+    // Decorations
     [Fact]
     public void DecorationsCycleFramesAndThePlanetSpins()
     {

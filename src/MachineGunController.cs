@@ -14,7 +14,7 @@ public class MachineGunController : MonoBehaviour
     private PlayerController playerController;
     private EarthObject earthObject;
 
-    private Transform earthTrasnform;
+    private Transform earthTransform;
     private Transform gunTransform;
 
     public Queue<BulletObject> bulletQueue;
@@ -35,7 +35,7 @@ public class MachineGunController : MonoBehaviour
         gameMgr = FindObjectOfType<GameManager>();
         playerController = FindObjectOfType<PlayerController>();
         earthObject = FindObjectOfType<EarthObject>();
-        earthTrasnform = earthObject.GetComponent<Transform>();
+        earthTransform = earthObject.GetComponent<Transform>();
         gunTransform = GetComponent<Transform>();
         oldEndValueV3 = GetComponent<DG.Tweening.DOTweenAnimation>().endValueV3;
 
@@ -50,7 +50,7 @@ public class MachineGunController : MonoBehaviour
 
     public void OnEnable()
     {
-        gunTransform.SetParent(earthTrasnform);
+        gunTransform.SetParent(earthTransform);
 
         gameMgr.isSafeMode = true;
         gameMgr.minMeteorSpawnRadius *= 2;
@@ -106,12 +106,12 @@ public class MachineGunController : MonoBehaviour
         var destOrthoSize = Camera.main.orthographicSize * 5;
         
         //Save Earth Info
-        oldEarthPosition = earthTrasnform.position;
-        oldEarthEulerAngles = earthTrasnform.localEulerAngles;
+        oldEarthPosition = earthTransform.position;
+        oldEarthEulerAngles = earthTransform.localEulerAngles;
         
         while (true)
         {
-            earthTrasnform.position = Vector3.Lerp(earthTrasnform.position, 
+            earthTransform.position = Vector3.Lerp(earthTransform.position, 
                                                    new Vector3(0, 0, 0), 
                                                    0.02f);
             
@@ -139,11 +139,11 @@ public class MachineGunController : MonoBehaviour
         {
             if (isLeftButtonDown)
             {
-                earthTrasnform.Rotate(rotate * Time.deltaTime * Util.userTimeScale, Space.Self);
+                earthTransform.Rotate(rotate * Time.deltaTime * Util.userTimeScale, Space.Self);
             }
             else if (isRightButtonDown)
             {
-                earthTrasnform.Rotate(-rotate * Time.deltaTime * Util.userTimeScale, Space.Self);
+                earthTransform.Rotate(-rotate * Time.deltaTime * Util.userTimeScale, Space.Self);
             }
 
             yield return null;
@@ -163,7 +163,7 @@ public class MachineGunController : MonoBehaviour
 
             if (bulletQueue.Count > 0)
             {
-                var moveDir = gunTransform.position - earthTrasnform.position;
+                var moveDir = gunTransform.position - earthTransform.position;
                 moveDir.Normalize();
 
                 var obj = bulletQueue.Dequeue();
@@ -199,11 +199,11 @@ public class MachineGunController : MonoBehaviour
 
         while (true)
         {
-            earthTrasnform.position = Vector3.Lerp(earthTrasnform.position,
+            earthTransform.position = Vector3.Lerp(earthTransform.position,
                                                    oldEarthPosition,
                                                    0.1f);
 
-            earthTrasnform.localEulerAngles = oldEarthEulerAngles;
+            earthTransform.localEulerAngles = oldEarthEulerAngles;
 
             Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize,
                                                     fakeDest,
